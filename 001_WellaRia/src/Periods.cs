@@ -126,7 +126,7 @@ namespace WellaRia
                 case PeriodEnum.Biannual:
                     return "Biannual";
                 case PeriodEnum.SemiAnnual:
-                    return "Semianuual";
+                    return "Semiannual";
                 default:
                     return period.ToString();
             }

@@ -1,7 +1,6 @@
 using System;
 using ApexBaseClasses;
 using System.Windows.Forms;
-using ApexBaseClasses.UI;
 
 namespace WellaRia
 {

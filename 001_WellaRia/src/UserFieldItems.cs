@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Data.SqlClient ;
 using ApexBaseClasses ;
 using ApexBaseClasses.Collections ;
-using ApexBaseClasses.ValueSemantics;
 using Microsoft.Win32 ;
 using ApexBaseClasses.Collections.Property;
 using Apex32BitBOs;

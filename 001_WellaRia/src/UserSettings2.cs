@@ -2,7 +2,6 @@ using System;
 using Microsoft.Win32;
 using ApexBaseClasses;
 using System.IO;
-using ApexBaseClasses.ValueSemantics;
 
 namespace WellaRia
 {
@@ -24,6 +23,41 @@ namespace WellaRia
 		private System.DateTime m_dt1900;
 		private bool m_fLocalUpdateFolderDefined;
 		private int[] m_xMatrix;
+
+		/// <summary>
+		/// Reads back what Save wrote; a value never saved keeps its default.
+		/// </summary>
+		public UserSettings2()
+		{
+			m_xMatrix = new int[] { 23, 5, 61, 17, 42, 9, 33 };
+			m_dt1900 = new System.DateTime(1900, 1, 1);
+			m_dtAutoUpdateLast = m_dt1900;
+			RegistryKey key = Registry.CurrentUser.OpenSubKey("Software\\Apex\\HR");
+			if (key == null)
+			{
+				m_tLocalUpdateFolder = "";
+				LogonServer = UserSettings2.DefaultServer;
+				LogonUser = "";
+				LogonPassword = "";
+				Database = UserSettings2.DefaultDatabase;
+				return;
+			}
+			using (key)
+			{
+				TrySALogonOnStartUp = (int)key.GetValue("TrySALogonOnStartUp", 0) != 0;
+				m_tLocalUpdateFolder = (string)key.GetValue("LocalUpdateFolder");
+				m_fLocalUpdateFolderDefined = (m_tLocalUpdateFolder != null);
+				if (m_tLocalUpdateFolder == null)
+					m_tLocalUpdateFolder = "";
+				LogonServer = (string)key.GetValue("LogonServer", UserSettings2.DefaultServer);
+				LogonUser = (string)key.GetValue("LogonUser", "");
+				LogonSQL = (int)key.GetValue("LogonSQL", 0) != 0;
+				RememberSQLPassword = (int)key.GetValue("RememberSQLPassword", 0) != 0;
+				Database = (string)key.GetValue("Database", UserSettings2.DefaultDatabase);
+				m_dtAutoUpdateLast = m_dt1900.AddDays((int)key.GetValue("AutoUpdateLast", 0));
+				LogonPassword = RememberSQLPassword ? DecodePassword((string)key.GetValue("LogonPassword", "")) : "";
+			}
+		}
 		#region Methods
 
 		/// <summary>

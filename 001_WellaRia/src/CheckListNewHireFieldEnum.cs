@@ -1,0 +1,5 @@
+namespace WellaRia {
+    public enum CheckListNewHireFieldEnum {
+        Employee = 0,
+    }
+}

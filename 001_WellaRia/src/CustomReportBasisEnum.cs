@@ -1,0 +1,5 @@
+namespace WellaRia {
+    public enum CustomReportBasisEnum {
+        TabularEmployeeReport = 0,
+    }
+}

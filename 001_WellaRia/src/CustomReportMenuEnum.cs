@@ -1,0 +1,5 @@
+namespace WellaRia {
+    public enum CustomReportMenuEnum {
+        Modified = 0,
+    }
+}

@@ -1,0 +1,5 @@
+namespace WellaRia {
+    public enum EmployeeBenefitDataEnum {
+        TotalPremiums = 0,
+    }
+}

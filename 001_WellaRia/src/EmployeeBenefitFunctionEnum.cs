@@ -1,0 +1,5 @@
+namespace WellaRia {
+    public enum EmployeeBenefitFunctionEnum {
+        Sum = 0,
+    }
+}

@@ -1,0 +1,6 @@
+namespace WellaRia {
+    public enum EmployeeBenefitReportAxisEnum {
+        Department = 0,
+        Coverage = 1,
+    }
+}

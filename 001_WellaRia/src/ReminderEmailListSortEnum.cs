@@ -1,0 +1,5 @@
+namespace WellaRia {
+    public enum ReminderEmailListSortEnum {
+        SentDesc = 0,
+    }
+}

@@ -1,0 +1,5 @@
+namespace WellaRia {
+    public enum ReportExportFormatEnum {
+        CSV = 0,
+    }
+}

@@ -1,0 +1,8 @@
+using System;
+
+namespace WellaRia {
+    [Flags]
+    public enum StatementFlagEnum {
+        IgnoreSmallStatements = 0x0001,
+    }
+}

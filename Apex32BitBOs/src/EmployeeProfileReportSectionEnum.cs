@@ -1,0 +1,9 @@
+using System;
+
+namespace Apex32BitBOs
+{
+	[Flags]
+	public enum EmployeeProfileReportSectionEnum
+	{
+	}
+}

@@ -1,0 +1,7 @@
+namespace Apex32BitBOs
+{
+	public interface IReportColumnSelections
+	{
+		int[] SelectedColumnIDs { get; }
+	}
+}

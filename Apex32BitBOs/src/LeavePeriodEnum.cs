@@ -1,0 +1,8 @@
+using System;
+
+namespace Apex32BitBOs
+{
+	public enum LeavePeriodEnum
+	{
+	}
+}
