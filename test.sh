@@ -2,6 +2,7 @@
 # Builds the HR program and runs its tests under Mono, installing first what a new machine lacks.
 set -euo pipefail
 cd "$(dirname "$0")"
+. stubs/settings
 
 if ! command -v mono >/dev/null || [ ! -e /usr/lib/mono/4.5/Facades/netstandard.dll ] || [ ! -e /usr/lib/mono/4.5/Novell.Directory.Ldap.dll ]; then
 	apt-get update -q
@@ -9,6 +10,8 @@ if ! command -v mono >/dev/null || [ ! -e /usr/lib/mono/4.5/Facades/netstandard.
 		libmono-system-data4.0-cil libmono-system-configuration4.0-cil libmono-system-xml-linq4.0-cil \
 		libmono-system-transactions4.0-cil libmono-ldap4.0-cil
 fi
+
+stubs/start
 
 dotnet build HR.slnx -nologo -v q -clp:ErrorsOnly
 
