@@ -1,0 +1,97 @@
+using System;
+using System.DirectoryServices;
+using System.Text;
+
+namespace WellaRia
+{
+	/// <summary>
+	/// Reads and writes the directory's users for the LDAP sync.
+	/// </summary>
+	public class LDAP
+	{
+		#region Directory
+		/// <summary>
+		/// Every entry under source matching query, with the given properties loaded.
+		/// </summary>
+		public static SearchResultCollection SearchLDAP(string source, string query, string[] properties)
+		{
+			DirectorySearcher searcher = new DirectorySearcher(new DirectoryEntry(source), query, properties);
+			return searcher.FindAll();
+		}
+
+		/// <summary>
+		/// The property's values, or null when the entry has none; throwWhenMissing makes a
+		/// missing property an error instead.
+		/// </summary>
+		public static ResultPropertyValueCollection GetProperty(ResultPropertyCollection properties, string name, bool throwWhenMissing)
+		{
+			if (properties.Contains(name))
+				return properties[name];
+			if (throwWhenMissing)
+				throw new ApplicationException("The LDAP property " + name + " was not returned. Check the property name against the directory's schema.");
+			return null;
+		}
+
+		/// <summary>
+		/// The GUID of the one user under the default directory whose property has value;
+		/// Guid.Empty when no user, or more than one, has it. root is the path searched.
+		/// </summary>
+		public static Guid GetGuidForProperty(string property, string value, out string root)
+		{
+			root = "LDAP://" + (string)new DirectoryEntry("LDAP://RootDSE").Properties["defaultNamingContext"].Value;
+			string query = "(&(objectCategory=person)(objectClass=user)(" + property + "=" + Escape(value) + "))";
+			using (SearchResultCollection results = SearchLDAP(root, query, new string[] { "objectGUID" }))
+			{
+				if (results.Count != 1)
+					return Guid.Empty;
+				return new Guid((byte[])results[0].Properties["objectGUID"][0]);
+			}
+		}
+
+		/// <summary>
+		/// Writes the values to the properties of the user with that GUID, by position; a null or
+		/// empty value clears the property. The message says what changed.
+		/// </summary>
+		public static void UpdateADRecipient(Guid guid, string name, string[] properties, object[] values, StringBuilder message)
+		{
+			string root = "LDAP://" + (string)new DirectoryEntry("LDAP://RootDSE").Properties["defaultNamingContext"].Value;
+			StringBuilder filter = new StringBuilder("(objectGUID=");
+			foreach (byte b in guid.ToByteArray())
+				filter.Append('\\').Append(b.ToString("x2"));
+			filter.Append(')');
+			using (SearchResultCollection results = SearchLDAP(root, filter.ToString(), new string[] { "objectGUID" }))
+			{
+				if (results.Count != 1)
+					throw new ApplicationException("No LDAP user has the GUID " + guid.ToString() + " (" + name + ").");
+				DirectoryEntry entry = results[0].GetDirectoryEntry();
+				for (int i = 0; i < properties.Length; i++)
+				{
+					object value = (values[i] == null || DBNull.Value.Equals(values[i]) || values[i].ToString() == "") ? null : values[i];
+					object old = entry.Properties[properties[i]].Value;
+					if (object.Equals(old == null ? null : old.ToString(), value == null ? null : value.ToString()))
+						continue;
+					entry.Properties[properties[i]].Value = value;
+					message.Append(properties[i]).Append(": '").Append(old).Append("' to '").Append(value).Append("'. ");
+				}
+				entry.CommitChanges();
+			}
+		}
+
+		/// <summary>
+		/// A value as an LDAP filter takes it (RFC 4515).
+		/// </summary>
+		private static string Escape(string value)
+		{
+			StringBuilder sb = new StringBuilder(value.Length);
+			foreach (char c in value)
+			{
+				if (c == '*' || c == '(' || c == ')' || c == '\\' || c == '\0')
+					sb.Append('\\').Append(((int)c).ToString("x2"));
+				else
+					sb.Append(c);
+			}
+			return sb.ToString();
+		}
+		#endregion
+	}
+}
