@@ -1,15 +1,9 @@
 #!/usr/bin/env bash
-# Builds the HR program and runs its tests under Mono, installing first what a new machine lacks.
+# Starts the stand-ins (installing first what a new machine lacks), builds the HR program and runs
+# its tests under Mono.
 set -euo pipefail
 cd "$(dirname "$0")"
 . stubs/settings
-
-if ! command -v mono >/dev/null || [ ! -e /usr/lib/mono/4.5/Facades/netstandard.dll ] || [ ! -e /usr/lib/mono/4.5/Novell.Directory.Ldap.dll ]; then
-	apt-get update -q
-	DEBIAN_FRONTEND=noninteractive apt-get install -y -q --no-install-recommends mono-runtime mono-devel \
-		libmono-system-data4.0-cil libmono-system-configuration4.0-cil libmono-system-xml-linq4.0-cil \
-		libmono-system-transactions4.0-cil libmono-ldap4.0-cil
-fi
 
 stubs/start
 

@@ -1,12 +1,29 @@
--- People: every employee, active or not. DivisionID and EEO4FnID hold user field items.
+-- People: every employee, active or not. DivisionID and EEO4FnID hold user field items; Login
+-- is the Windows login, DOMAIN\name.
 CREATE TABLE dbo.Person (
 	"PersonID" serial PRIMARY KEY,
+	"Prefix" text NOT NULL DEFAULT '',
 	"First Name" text NOT NULL DEFAULT '',
+	"Middle Name" text NOT NULL DEFAULT '',
 	"Last Name" text NOT NULL DEFAULT '',
+	"Suffix" text NOT NULL DEFAULT '',
+	"Nickname" text NOT NULL DEFAULT '',
 	"Active Employee" int NOT NULL DEFAULT 1,
+	"Employee Number" text,
+	"Login" text,
+	"Email" text UNIQUE,
+	"Title" text,
+	"ManagerID" int REFERENCES dbo.Person,
 	"DivisionID" int,
 	"EEO4FnID" int
 );
+
+-- Every employee with the columns reports and the LDAP sync read; each is the Person column of
+-- the same name, so a sync writes it back there. The sync names PersonID without brackets, which
+-- PostgreSQL folds to lower case.
+CREATE VIEW dbo.vwEmployeeAll AS
+	SELECT "PersonID" AS personid, "First Name", "Last Name", "Active Employee", "Employee Number", "Login", "Email", "Title"
+	FROM dbo.Person;
 
 -- Custom fields and each person's value of them; the report lists them as secondary fields of
 -- type 1 (custom), which every user may read, write, create and delete (15).

@@ -53,7 +53,7 @@ namespace Tests
 				Assert.Equal(SeniorityViewEnum.Years, LeaveRates.GetView(connection, 3));
 
 				Db.WithVersion(connection, 89, () => Assert.False(LeaveRates.CopyRatesFromPlan(connection, 2, 3)));
-				Assert.Equal(0, LeaveRates.List(connection, 3, 40).Length);
+				Assert.Empty(LeaveRates.List(connection, 3, 40));
 				Assert.True(LeaveRates.CopyRatesFromPlan(connection, 2, 3));
 				Assert.Equal(7200, LeaveRates.List(connection, 3, 40)[1].Seconds);
 				// Before 235 the view is derived from the rates: plan 3 now needs months.

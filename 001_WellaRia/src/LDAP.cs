@@ -1,6 +1,9 @@
 using System;
+using System.Collections;
+using System.Data.SqlClient;
 using System.DirectoryServices;
 using System.Text;
+using ApexBaseClasses;
 
 namespace WellaRia
 {
@@ -54,26 +57,34 @@ namespace WellaRia
 		/// </summary>
 		public static void UpdateADRecipient(Guid guid, string name, string[] properties, object[] values, StringBuilder message)
 		{
+			DirectoryEntry entry = FindUserByGuid(guid, name, new string[] { "objectGUID" }).GetDirectoryEntry();
+			for (int i = 0; i < properties.Length; i++)
+			{
+				object value = (values[i] == null || DBNull.Value.Equals(values[i]) || values[i].ToString() == "") ? null : values[i];
+				object old = entry.Properties[properties[i]].Value;
+				if (object.Equals(old == null ? null : old.ToString(), value == null ? null : value.ToString()))
+					continue;
+				entry.Properties[properties[i]].Value = value;
+				message.Append(properties[i]).Append(": '").Append(old).Append("' to '").Append(value).Append("'. ");
+			}
+			entry.CommitChanges();
+		}
+
+		/// <summary>
+		/// The user with that GUID under the default directory, with the given properties.
+		/// </summary>
+		private static SearchResult FindUserByGuid(Guid guid, string name, string[] properties)
+		{
 			string root = "LDAP://" + (string)new DirectoryEntry("LDAP://RootDSE").Properties["defaultNamingContext"].Value;
 			StringBuilder filter = new StringBuilder("(objectGUID=");
 			foreach (byte b in guid.ToByteArray())
 				filter.Append('\\').Append(b.ToString("x2"));
 			filter.Append(')');
-			using (SearchResultCollection results = SearchLDAP(root, filter.ToString(), new string[] { "objectGUID" }))
+			using (SearchResultCollection results = SearchLDAP(root, filter.ToString(), properties))
 			{
 				if (results.Count != 1)
 					throw new ApplicationException("No LDAP user has the GUID " + guid.ToString() + " (" + name + ").");
-				DirectoryEntry entry = results[0].GetDirectoryEntry();
-				for (int i = 0; i < properties.Length; i++)
-				{
-					object value = (values[i] == null || DBNull.Value.Equals(values[i]) || values[i].ToString() == "") ? null : values[i];
-					object old = entry.Properties[properties[i]].Value;
-					if (object.Equals(old == null ? null : old.ToString(), value == null ? null : value.ToString()))
-						continue;
-					entry.Properties[properties[i]].Value = value;
-					message.Append(properties[i]).Append(": '").Append(old).Append("' to '").Append(value).Append("'. ");
-				}
-				entry.CommitChanges();
+				return results[0];
 			}
 		}
 
@@ -91,6 +102,42 @@ namespace WellaRia
 					sb.Append(c);
 			}
 			return sb.ToString();
+		}
+		#endregion
+
+		#region Database
+		/// <summary>
+		/// Writes each of the directory user's ldapFields to the person's field of the same
+		/// position in targetFields, an intrinsic column or a custom field, in the caller's
+		/// transaction; a property the user lacks is written as NULL. The manager field is not
+		/// written: its value, the manager's key, is added to managerResults for the second pass.
+		/// The message says what changed.
+		/// </summary>
+		public static void UpdateDbPerson(SqlTransaction transaction, NormalizedImportFields normalizedFields, Guid guid, int personID, string name, string[] ldapFields, string[] targetFields, StringBuilder message, ArrayList managerResults)
+		{
+			ResultPropertyCollection properties = FindUserByGuid(guid, name, ldapFields).Properties;
+			for (int i = 0; i < ldapFields.Length; i++)
+			{
+				string value = null;
+				if (properties.Contains(ldapFields[i]))
+				{
+					object ldapValue = properties[ldapFields[i]][0];
+					value = ldapValue is byte[] ? new Guid((byte[])ldapValue).ToString() : ldapValue.ToString();
+				}
+				string previous;
+				if (normalizedFields.IsManagerField(targetFields[i]))
+				{
+					managerResults.Add(new ImportDbManagerFromLDAPResult(personID, value));
+					continue;
+				}
+				int customFieldID = normalizedFields.GetCustomFieldID(targetFields[i]);
+				if (customFieldID >= 0)
+					previous = Data.ExecuteCommandReturnString(transaction, "spPersonCustomFieldUpdate", "@person_id", personID, "@field_id", customFieldID, "@value", value ?? "", "@previous");
+				else
+					previous = Data.ExecuteCommandReturnString(transaction, "spPersonUpdateField", "@person_id", personID, "@field", normalizedFields.GetIntrinsicField(targetFields[i]), "@value", (object)value ?? DBNull.Value, "@previous");
+				if (previous != (customFieldID >= 0 ? value ?? "" : value))
+					message.Append(targetFields[i]).Append(": '").Append(previous).Append("' to '").Append(value).Append("'. ");
+			}
 		}
 		#endregion
 	}

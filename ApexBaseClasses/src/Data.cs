@@ -145,6 +145,12 @@ namespace ApexBaseClasses
 			return value as string;
 		}
 
+		public static string ExecuteCommandReturnString(SqlTransaction transaction, string storedProc, params object[] nameValuePairsAndOutputName)
+		{
+			object value = ExecuteReturnOutput(CreateSqlCommand(storedProc, transaction), nameValuePairsAndOutputName, SqlDbType.NVarChar);
+			return value as string;
+		}
+
 		public static bool ExecuteCommandReturnBool(SqlConnection openConnection, string storedProc, params object[] nameValuePairsAndOutputName)
 		{
 			return (bool)ExecuteReturnOutput(CreateSqlCommand(storedProc, openConnection), nameValuePairsAndOutputName, SqlDbType.Bit);

@@ -62,7 +62,7 @@ namespace SqlServerStandIn
 					catch (Exception ex) when (ex is NpgsqlException || ex is InvalidOperationException || ex is NotSupportedException || ex is InvalidCastException || ex is FormatException || ex is OverflowException)
 					{
 						response = new TdsWriter();
-						response.Error(50000, 16, ex.Message);
+						response.Error(50000, 16, ex is PostgresException ? ((PostgresException)ex).MessageText : ex.Message);
 						response.Done(type == RpcMessage ? TdsWriter.DoneProcToken : TdsWriter.DoneToken, TdsWriter.DoneError, 0);
 					}
 					Send(response.ToArray());
