@@ -130,12 +130,16 @@ namespace WellaRia
 					managerResults.Add(new ImportDbManagerFromLDAPResult(personID, value));
 					continue;
 				}
+				// A custom field holds "" for no value.
 				int customFieldID = normalizedFields.GetCustomFieldID(targetFields[i]);
 				if (customFieldID >= 0)
-					previous = Data.ExecuteCommandReturnString(transaction, "spPersonCustomFieldUpdate", "@person_id", personID, "@field_id", customFieldID, "@value", value ?? "", "@previous");
+				{
+					value = value ?? "";
+					previous = Data.ExecuteCommandReturnString(transaction, "spPersonCustomFieldUpdate", "@person_id", personID, "@field_id", customFieldID, "@value", value, "@previous");
+				}
 				else
 					previous = Data.ExecuteCommandReturnString(transaction, "spPersonUpdateField", "@person_id", personID, "@field", normalizedFields.GetIntrinsicField(targetFields[i]), "@value", (object)value ?? DBNull.Value, "@previous");
-				if (previous != (customFieldID >= 0 ? value ?? "" : value))
+				if (previous != value)
 					message.Append(targetFields[i]).Append(": '").Append(previous).Append("' to '").Append(value).Append("'. ");
 			}
 		}
