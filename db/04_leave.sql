@@ -130,7 +130,7 @@ CREATE TABLE dbo.LeaveType (
 	"CarryoverTargetLeaveTypeID" int REFERENCES dbo.LeaveType
 );
 
--- type_id NULL numbers the type; flags_ro NULL leaves the read-only flags clear.
+-- type_id NULL numbers the type past every ID in use; flags_ro NULL leaves the read-only flags clear.
 CREATE FUNCTION dbo.spLeaveTypeInsert("type" text, abbreviation text, flags int, type_id int, flags_ro int, OUT new_type_id int) AS $$
 BEGIN
 	IF type_id IS NULL THEN
@@ -139,6 +139,7 @@ BEGIN
 	ELSE
 		INSERT INTO dbo.LeaveType ("TypeID", "Type", "Abbreviation", "Flags", "FlagsRO") VALUES (type_id, "type", abbreviation, flags, COALESCE(flags_ro, 0))
 		RETURNING "TypeID" INTO new_type_id;
+		PERFORM setval(pg_get_serial_sequence('dbo.LeaveType', 'TypeID'), (SELECT max("TypeID") FROM dbo.LeaveType));
 	END IF;
 END;
 $$ LANGUAGE plpgsql;

@@ -119,6 +119,10 @@ namespace Tests
 				Assert.Equal(36000, listed.CarryoverLimitSeconds);
 				Assert.Equal(DBNull.Value, listed.CarryoverTargetLeaveTypeID.Value);
 				Assert.True(Array.Find(LeaveTypes.List(connection), t => t.TypeID == compID).Comp);
+				// After an explicit type ID the numbering goes on past it.
+				int militaryID = LeaveTypes.Insert(connection, "Military leave", "ML", LeaveTypeFlagEnum.Paid, SetID(NullableInt.Null, compID + 1), NullableInt.Null);
+				Assert.Equal(compID + 1, militaryID);
+				Assert.True(LeaveTypes.Insert(connection, "Jury duty", "JD", LeaveTypeFlagEnum.Paid, NullableInt.Null, NullableInt.Null) > militaryID);
 
 				using (SqlTransaction transaction = connection.BeginTransaction())
 				{
