@@ -18,14 +18,16 @@ CREATE FUNCTION dbo.spCompanyGetServerVersion(OUT version int) AS $$
 	SELECT "Version" FROM dbo.Company;
 $$ LANGUAGE sql;
 
--- The start of payroll range number n, counted from the basis (range 0).
+-- The start of payroll range number n, counted from the basis (range 0); semimonthly ranges are
+-- the halves of a month from the 1st and the 16th, h counting them from the start of the
+-- basis's month.
 CREATE FUNCTION dbo.PayrollStart(n int) RETURNS timestamp AS $$
 	SELECT CASE "PayrollPeriodID"
 		WHEN 4 THEN "PayrollBasis" + n * interval '7 days'
 		WHEN 8 THEN "PayrollBasis" + n * interval '14 days'
-		WHEN 16 THEN date_trunc('month', "PayrollBasis") + floor(n / 2.0) * interval '1 month' + (n - 2 * floor(n / 2.0)) * interval '15 days'
+		WHEN 16 THEN date_trunc('month', "PayrollBasis") + floor(h / 2.0) * interval '1 month' + (h - 2 * floor(h / 2.0)) * interval '15 days'
 		WHEN 32 THEN "PayrollBasis" + n * interval '1 month'
-	END FROM dbo.Company;
+	END FROM dbo.Company, LATERAL (SELECT n + CASE WHEN extract(day FROM "PayrollBasis") > 15 THEN 1 ELSE 0 END AS h) AS half;
 $$ LANGUAGE sql STABLE;
 
 -- The number of the payroll range holding a date.
@@ -58,8 +60,8 @@ $$ LANGUAGE plpgsql STABLE;
 
 -- "before" ranges before the one holding date, then "after" ranges from that one on.
 CREATE FUNCTION dbo.spCompanySelectPayrollRanges("date" timestamp, before int, after int)
-RETURNS TABLE("Start" timestamp, "Stop" timestamp) AS $$
-	SELECT dbo.PayrollStart(n), dbo.PayrollStart(n + 1) - interval '1 day'
+RETURNS TABLE("Start" timestamp) AS $$
+	SELECT dbo.PayrollStart(n)
 	FROM generate_series(dbo.PayrollNumber("date") - before, dbo.PayrollNumber("date") + after - 1) AS n
 	ORDER BY n;
 $$ LANGUAGE sql STABLE;
