@@ -4,7 +4,7 @@ CREATE TABLE dbo.DatabaseRoleMember (
 	"Role" text NOT NULL,
 	"Member" text NOT NULL
 );
-INSERT INTO dbo.DatabaseRoleMember VALUES ('db_owner', 'hr');
+INSERT INTO dbo.DatabaseRoleMember VALUES ('db_owner', current_user);
 
 CREATE TABLE dbo.WindowsGroupMember (
 	"Group" text NOT NULL,
