@@ -42,7 +42,7 @@ namespace WellaRia
 		public static Guid GetGuidForProperty(string property, string value, out string root)
 		{
 			root = "LDAP://" + (string)new DirectoryEntry("LDAP://RootDSE").Properties["defaultNamingContext"].Value;
-			string query = "(&(objectCategory=person)(objectClass=user)(" + property + "=" + Escape(value) + "))";
+			string query = "(&(objectCategory=person)(objectClass=user)(" + property + "=" + value + "))";
 			using (SearchResultCollection results = SearchLDAP(root, query, new string[] { "objectGUID" }))
 			{
 				if (results.Count != 1)
@@ -86,22 +86,6 @@ namespace WellaRia
 					throw new ApplicationException("No LDAP user has the GUID " + guid.ToString() + " (" + name + ").");
 				return results[0];
 			}
-		}
-
-		/// <summary>
-		/// A value as an LDAP filter takes it (RFC 4515).
-		/// </summary>
-		private static string Escape(string value)
-		{
-			StringBuilder sb = new StringBuilder(value.Length);
-			foreach (char c in value)
-			{
-				if (c == '*' || c == '(' || c == ')' || c == '\\' || c == '\0')
-					sb.Append('\\').Append(((int)c).ToString("x2"));
-				else
-					sb.Append(c);
-			}
-			return sb.ToString();
 		}
 		#endregion
 

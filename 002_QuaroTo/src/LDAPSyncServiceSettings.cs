@@ -3,6 +3,7 @@ using System.Collections;
 using System.IO;
 using System.Text;
 using System.Xml;
+using ApexBaseClasses;
 
 namespace QuaroTo
 {
@@ -97,10 +98,7 @@ namespace QuaroTo
 		/// </summary>
 		public void LogException(Exception ex)
 		{
-			StringBuilder sb = new StringBuilder("ERROR ");
-			for (Exception e = ex; e != null; e = e.InnerException)
-				sb.Append(e == ex ? "" : " <- ").Append(e.GetType().Name).Append(": ").Append(e.Message);
-			LogInformation(sb.ToString());
+			LogInformation("ERROR " + BAMUtilities.GetErrorMessage(ex));
 		}
 
 		/// <summary>

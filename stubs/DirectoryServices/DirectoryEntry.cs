@@ -5,7 +5,7 @@ using Novell.Directory.Ldap;
 
 namespace System.DirectoryServices
 {
-	public class DirectoryEntry : IDisposable
+	public class DirectoryEntry
 	{
 		private readonly LdapServer m_oServer;
 		private PropertyCollection m_oProperties;
@@ -18,11 +18,6 @@ namespace System.DirectoryServices
 		internal LdapServer Server
 		{
 			get { return m_oServer; }
-		}
-
-		public string Path
-		{
-			get { return m_oServer.PathOf(m_oServer.IsRootDse ? "RootDSE" : m_oServer.DN); }
 		}
 
 		/// <summary>
@@ -90,10 +85,6 @@ namespace System.DirectoryServices
 				connection.Disconnect();
 			}
 			m_oProperties = null;
-		}
-
-		public void Dispose()
-		{
 		}
 	}
 
