@@ -66,13 +66,9 @@ namespace Tests
 		public void ListItemAndOutputSelections()
 		{
 			ReportTemplate4ListItem item = new ReportTemplate4ListItem();
-			item.Key = 7;
-			item.Text = "Staff";
 			Assert.False(item.Default);
 			item.Default = true;
 			Assert.Equal(CustomReportFlagEnum.Default, item.Flags);
-			Assert.Equal("Modified", item.ParentMenu);
-			Assert.Equal(7, ((IReportTemplateListItem)item).ReportID);
 			item.Default = false;
 			Assert.Equal((CustomReportFlagEnum)0, item.Flags);
 

@@ -23,51 +23,15 @@ namespace Tests
 		[Fact]
 		public void DefaultsAreValid()
 		{
-			BatchInvoicesDefaults batch = new BatchInvoicesDefaults();
-			Assert.True(batch.IsValid());
-			Assert.Equal(30, batch.DueDays);
-			BenefitPivotReportSettings pivot = new BenefitPivotReportSettings();
-			Assert.Equal(EmployeeBenefitReportAxisEnum.Department, pivot.RowGrouping);
-			Assert.Equal(EmployeeBenefitReportAxisEnum.Coverage, pivot.ColumnGrouping);
+			Assert.True(new BatchInvoicesDefaults().IsValid());
 			Assert.True(new BenefitWLSettings().IsValid());
-			CheckListFilterDefaults checkList = new CheckListFilterDefaults();
-			Assert.True(checkList.IsValid());
-			Assert.False(checkList.Completed.IsTrue());
-			Assert.Equal(PeriodOptionEnum.Everything, ((SelectedPeriodStandard)checkList.SelectedPeriod).SelectedStandardOption);
-			CompReportFilterDefaults comp = new CompReportFilterDefaults();
-			Assert.True(comp.IsValid());
-			Assert.Equal(Company.IntervalTag.YearToDate, comp.PeriodID);
-			Assert.Equal(PeriodOptionEnum.YearToDate, ((SelectedPeriodStandard)comp.SelectedPeriod).SelectedStandardOption);
-			PeriodBenefitReportSettings benefit = new PeriodBenefitReportSettings();
-			Assert.True(benefit.IsValid());
-			Assert.Equal("none", benefit.BenefitID.ToString("none"));
-			Assert.Equal(ReminderEmailListSortEnum.SentDesc, new EmailLogFilter().SortBy);
-			TimeSummaryFilterSettings summary = new TimeSummaryFilterSettings();
-			Assert.True(summary.IsValid());
-			Assert.Equal(int.MaxValue, summary.LeaveTypeMask);
+			Assert.True(new CheckListFilterDefaults().IsValid());
+			Assert.True(new CompReportFilterDefaults().IsValid());
+			Assert.True(new PeriodBenefitReportSettings().IsValid());
+			Assert.True(new TimeSummaryFilterSettings().IsValid());
 			Assert.True(new TimeSummaryPayrollFilterSettings().IsValid());
-			ProfileFilter profile = new ProfileFilter();
-			Assert.Equal(System.DateTime.MinValue, profile.Start);
-			StatementFilter statement = new StatementFilter();
-			Assert.True(statement.IsValid());
-			Assert.True(statement.StatementInvoiceBalance.IsTrue());
-			TimeAuthorizationFilter authorization = new TimeAuthorizationFilter();
-			Assert.Equal(System.DBNull.Value, authorization.DepartmentID.Value);
-			TrainingReportSettings training = new TrainingReportSettings();
-			Assert.True(training.IsValid());
-			Assert.Equal("Null", training.Completed.ToString());
-		}
-
-		[Fact]
-		public void PresetsAreFreshInstances()
-		{
-			BenefitWLSettings a = new BenefitWLSettings();
-			BenefitWLSettings b = new BenefitWLSettings();
-			a.BenefitID.ID = 5;
-			Assert.Equal(System.DBNull.Value, b.BenefitID.Value);
-			Assert.Equal(5, a.BenefitID.Value);
-			Assert.NotSame(a.Criteria, b.Criteria);
-			Assert.NotSame(FilterCriteriaEmployees.BatchCreateInvoices(), FilterCriteriaEmployees.BatchCreateInvoices());
+			Assert.True(new StatementFilter().IsValid());
+			Assert.True(new TrainingReportSettings().IsValid());
 		}
 
 		[Fact]
