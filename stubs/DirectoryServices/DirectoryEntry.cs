@@ -31,18 +31,11 @@ namespace System.DirectoryServices
 				{
 					m_oProperties = new PropertyCollection();
 					LdapConnection connection = m_oServer.Connect();
-					try
-					{
-						LdapEntry entry = connection.Read(m_oServer.DN, m_oServer.IsRootDse ? new string[] { "*", "+" } : null);
-						foreach (LdapAttribute attribute in entry.getAttributeSet())
-							m_oProperties[attribute.Name].Load(m_oServer.Values(connection, attribute));
-						if (m_oServer.IsRootDse)
-							m_oProperties["defaultNamingContext"].Load(new object[] { m_oProperties["namingContexts"].Value });
-					}
-					finally
-					{
-						connection.Disconnect();
-					}
+					LdapEntry entry = connection.Read(m_oServer.DN, m_oServer.IsRootDse ? new string[] { "*", "+" } : null);
+					foreach (LdapAttribute attribute in entry.getAttributeSet())
+						m_oProperties[attribute.Name].Load(m_oServer.Values(connection, attribute));
+					if (m_oServer.IsRootDse)
+						m_oProperties["defaultNamingContext"].Load(new object[] { m_oProperties["namingContexts"].Value });
 				}
 				return m_oProperties;
 			}
@@ -75,15 +68,7 @@ namespace System.DirectoryServices
 			}
 			if (modifications.Count == 0)
 				return;
-			LdapConnection connection = m_oServer.Connect();
-			try
-			{
-				connection.Modify(m_oServer.DN, (LdapModification[])modifications.ToArray(typeof(LdapModification)));
-			}
-			finally
-			{
-				connection.Disconnect();
-			}
+			m_oServer.Connect().Modify(m_oServer.DN, (LdapModification[])modifications.ToArray(typeof(LdapModification)));
 			m_oProperties = null;
 		}
 	}

@@ -22,21 +22,14 @@ namespace System.DirectoryServices
 			LdapServer server = m_oSearchRoot.Server;
 			ArrayList results = new ArrayList();
 			LdapConnection connection = server.Connect();
-			try
+			LdapSearchResults found = connection.Search(server.DN, LdapConnection.SCOPE_SUB, m_tFilter, m_aPropertiesToLoad, false);
+			while (found.hasMore())
 			{
-				LdapSearchResults found = connection.Search(server.DN, LdapConnection.SCOPE_SUB, m_tFilter, m_aPropertiesToLoad, false);
-				while (found.hasMore())
-				{
-					LdapEntry entry = found.next();
-					ResultPropertyCollection properties = new ResultPropertyCollection();
-					foreach (LdapAttribute attribute in entry.getAttributeSet())
-						properties.Add(attribute.Name, new ResultPropertyValueCollection(server.Values(connection, attribute)));
-					results.Add(new SearchResult(server.PathOf(entry.DN), properties));
-				}
-			}
-			finally
-			{
-				connection.Disconnect();
+				LdapEntry entry = found.next();
+				ResultPropertyCollection properties = new ResultPropertyCollection();
+				foreach (LdapAttribute attribute in entry.getAttributeSet())
+					properties.Add(attribute.Name, new ResultPropertyValueCollection(server.Values(connection, attribute)));
+				results.Add(new SearchResult(server.PathOf(entry.DN), properties));
 			}
 			return new SearchResultCollection(results);
 		}

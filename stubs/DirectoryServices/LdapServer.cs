@@ -13,6 +13,7 @@ namespace System.DirectoryServices
 	{
 		private const string OctetStringSyntax = "1.3.6.1.4.1.1466.115.121.1.40";
 		private static readonly Hashtable m_oSchemasByHost = new Hashtable();
+		private static readonly Hashtable m_oConnectionsByHost = new Hashtable();
 		public string Host;
 		public int Port;
 		public string DN;
@@ -48,12 +49,25 @@ namespace System.DirectoryServices
 			return "LDAP://" + Host + ":" + Port + "/" + dn;
 		}
 
+		/// <summary>
+		/// The bound connection to the host, opened once and kept for the process, as the
+		/// framework keeps its own: closing a Novell connection races its reader thread (a
+		/// NullReferenceException, or Mono aborting).
+		/// </summary>
 		public LdapConnection Connect()
 		{
-			LdapConnection connection = new LdapConnection();
-			connection.Connect(Host, Port);
-			connection.Bind(Setting("HR_LDAP_USER", ""), Setting("HR_LDAP_PASSWORD", ""));
-			return connection;
+			lock (m_oConnectionsByHost)
+			{
+				LdapConnection connection = (LdapConnection)m_oConnectionsByHost[Host + ":" + Port];
+				if (connection == null || !connection.Connected)
+				{
+					connection = new LdapConnection();
+					connection.Connect(Host, Port);
+					connection.Bind(Setting("HR_LDAP_USER", ""), Setting("HR_LDAP_PASSWORD", ""));
+					m_oConnectionsByHost[Host + ":" + Port] = connection;
+				}
+				return connection;
+			}
 		}
 
 		/// <summary>
