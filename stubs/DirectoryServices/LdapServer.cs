@@ -50,9 +50,8 @@ namespace System.DirectoryServices
 		}
 
 		/// <summary>
-		/// The bound connection to the host, opened once and kept for the process, as the
-		/// framework keeps its own: closing a Novell connection races its reader thread (a
-		/// NullReferenceException, or Mono aborting).
+		/// The bound connection to the host, opened once and kept for the process: closing a
+		/// Novell connection races its reader thread (a NullReferenceException, or Mono aborting).
 		/// </summary>
 		public LdapConnection Connect()
 		{
