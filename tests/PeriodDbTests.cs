@@ -40,7 +40,7 @@ namespace Tests
 					Period daily = Array.Find(Periods.List(connection), p => p.PeriodID == PeriodEnum.Daily);
 					Assert.Equal(0, daily.FTEM);
 					Assert.Equal(1, daily.FTEB);
-					Assert.Equal(2, Periods.Select(connection, PeriodEnum.Quarterly).FTEB);
+					Assert.Equal(0, Periods.Select(connection, PeriodEnum.Quarterly).FTEB);
 					Assert.Equal("Annually", Periods.Select(connection, PeriodEnum.Annual).PeriodText);
 					Assert.Throws<ApplicationException>(() => Periods.Select(connection, (PeriodEnum)0x800));
 				});

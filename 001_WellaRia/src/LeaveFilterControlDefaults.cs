@@ -55,6 +55,7 @@ namespace WellaRia
 			return (this.SortField == null 
 				|| (int)this.StatusMask == 0
 				|| this.LeaveTypesMask == 0 
+				|| this.ApprovalTypesMask == 0
 				|| this.LeaveFieldMask == (LeaveFieldEnum) 0);
 		}
 

@@ -173,7 +173,7 @@ namespace WellaRia
 				case PeriodEnum.Hourly:
 					return new Period(PeriodEnum.Hourly, "Hourly", 60 * 60, 0, 1);
                 case PeriodEnum.Quarterly:
-                    return new Period(PeriodEnum.Quarterly, "Quarterly", 60 * 60 * 8 * 5 * 52 / 4, 1, 2);
+                    return new Period(PeriodEnum.Quarterly, "Quarterly", 60 * 60 * 8 * 5 * 52 / 4, 1, 0);
 				default:
                     throw new ApplicationException("Case not handeled " + period.ToString());
 			}

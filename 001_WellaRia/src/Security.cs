@@ -65,6 +65,7 @@ namespace WellaRia
             target.IsNTUser = this.IsNTUser;
             target.IsGuest = this.IsGuest;
             target.IsSA = this.IsSA;
+            target.NameMaster = this.NameMaster;
         }
 
         public string ObjectName { get

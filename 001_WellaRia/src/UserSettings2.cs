@@ -173,7 +173,7 @@ namespace WellaRia
 		#endregion
 		
 		/// <summary>
-		/// Each CreateSubKey opens the key if it exists, so repeated saves overwrite values.
+		/// CreateSubKey opens the key if it exists, so repeated saves overwrite values.
 		/// AutoUpdateLast is stored as whole days since m_dt1900.
 		/// </summary>
 		public void Save()
@@ -181,9 +181,7 @@ namespace WellaRia
 			RegistryKey key = Registry.CurrentUser;
 			try
 			{
-				key = key.CreateSubKey("Software");
-				key = key.CreateSubKey("Apex");
-				key = key.CreateSubKey("HR");
+				key = key.CreateSubKey("Software\\Apex\\HR");
 				key.SetValue("TrySALogonOnStartUp", this.TrySALogonOnStartUp ? 1 : 0);
 				key.SetValue("LocalUpdateFolder", m_tLocalUpdateFolder);
 				key.SetValue("LogonServer", this.LogonServer);
@@ -195,6 +193,7 @@ namespace WellaRia
 				// The password is only written when it is to be remembered; otherwise an empty
 				// string replaces any earlier one.
 				key.SetValue("LogonPassword", this.RememberSQLPassword ? EncodePassword(this.LogonPassword) : "");
+				key.Close();
 			}
 			catch (System.UnauthorizedAccessException)
 			{
