@@ -105,7 +105,13 @@ namespace Tests
 				Assert.Contains("Skipping inactive db employee Diaz, Cara", log);
 				Assert.Contains("Skipping active db employee Park, Gina because associated ldap", log);
 
+				// A manager key without leading zeros is looked up as well.
+				string root;
+				Guid bob = LDAP.GetGuidForProperty("employeeID", "000102", out root);
+				LDAP.UpdateADRecipient(bob, "Bob", new string[] { "extensionAttribute1" }, new object[] { "101" }, new System.Text.StringBuilder());
 				Sync(Mappings);
+				LDAP.UpdateADRecipient(bob, "Bob", new string[] { "extensionAttribute1" }, new object[] { "000101" }, new System.Text.StringBuilder());
+				Assert.Equal(1, Db.Scalar(connection, "SELECT [ManagerID] FROM dbo.Person WHERE [PersonID] = 2"));
 				Assert.Equal(1L, Db.Scalar(connection, "SELECT count(*) FROM dbo.Person WHERE [Employee Number] = '000104'"));
 				Assert.Equal("New hire", DirectoryValue("000104", "title"));
 			}

@@ -202,7 +202,7 @@ namespace QuaroTo
                     // Query LDAP to make sure there is only one match for each key field
                     ArrayList propertiesToLoad = new ArrayList();
                     propertiesToLoad.Add("givenName");
-                    propertiesToLoad.Add("surname");
+                    propertiesToLoad.Add("sn");
                     propertiesToLoad.Add("objectguid");
                     // objectguid is always loaded, so it is added only once when it is also the
                     // key.
@@ -426,11 +426,11 @@ namespace QuaroTo
                     {
                         // Clear existing manager assignment to permit inserts
                         managersPersonID = NullableInt.Null;
-                        Regex regExZeroStart = new Regex("^[0]");
+                        Regex regExZeroStart = new Regex("^0+$");
 
-                        // A manager key that is null, empty, or does not start with "0" clears the
-                        // employee's manager instead of looking one up.
-                        if (managerAssign.ManagerKey == null || managerAssign.ManagerKey == "" || !regExZeroStart.IsMatch(managerAssign.ManagerKey))
+                        // A manager key that is null, empty, or all zeros clears the employee's
+                        // manager instead of looking one up.
+                        if (managerAssign.ManagerKey == null || managerAssign.ManagerKey == "" || regExZeroStart.IsMatch(managerAssign.ManagerKey))
                             Employees.UpdateManager(openConnection, managerAssign.EmployeeID, NullableInt.Null);
                         else if
                           (personIDHashedByLDAPKey.Contains(managerAssign.ManagerKey))
@@ -553,7 +553,7 @@ namespace QuaroTo
                     if (sNickName == "")
                         sNickName = personID.ToString();
                     else if (sNickName.Length > 0)
-                        sNickName = sNickName.Substring(1) + " (" + personID + ")";
+                        sNickName = sNickName.Trim() + " (" + personID + ")";
 
                     StringBuilder oMessage = new StringBuilder();
                     LogInformation("Updating " + sNickName);
