@@ -193,11 +193,14 @@ namespace WellaRia
 				// The password is only written when it is to be remembered; otherwise an empty
 				// string replaces any earlier one.
 				key.SetValue("LogonPassword", this.RememberSQLPassword ? EncodePassword(this.LogonPassword) : "");
-				key.Close();
 			}
 			catch (System.UnauthorizedAccessException)
 			{
 				throw new FriendlyException("The system could not save your settings because your user account lacks Write permissions on the \"HKEY_CURRENT_USER\\Software\" registry key. Your administrator can resolve this issue by joining your account to the local \"Power Users\" group. Please advise your system administrator.");
+			}
+			finally
+			{
+				key.Close();
 			}
 		}
 		/// <summary>
