@@ -93,7 +93,7 @@ namespace QuaroTo
                 }
                 finally
                 {
-                    if (con != null) { ((IDisposable)con).Dispose(); }
+                    if (con != null) { con.Dispose(); }
                 }
 
                 if (oUnretrievedCustomSourceFields.Count > 0)
@@ -157,12 +157,12 @@ namespace QuaroTo
                         }
                         finally
                         {
-                            if (dataReader != null) { ((IDisposable)dataReader).Dispose(); }
+                            if (dataReader != null) { dataReader.Dispose(); }
                         }
                     }
                     finally
                     {
-                        if (connection != null) { ((IDisposable)connection).Dispose(); }
+                        if (connection != null) { connection.Dispose(); }
                     }
                 }
                 catch (Exception ex)
@@ -265,7 +265,7 @@ namespace QuaroTo
                                     }
                                     finally
                                     {
-                                        if (transaction != null) { ((IDisposable)transaction).Dispose(); }
+                                        if (transaction != null) { transaction.Dispose(); }
                                     }
                                 }
                                 catch (Exception ex)
@@ -291,7 +291,7 @@ namespace QuaroTo
                                     }
                                     finally
                                     {
-                                        if (transaction != null) { ((IDisposable)transaction).Dispose(); }
+                                        if (transaction != null) { transaction.Dispose(); }
                                     }
                                 }
                                 catch (Exception ex)
@@ -309,7 +309,7 @@ namespace QuaroTo
                     }
                     finally
                     {
-                        if (openDbConnection != null) { ((IDisposable)openDbConnection).Dispose(); }
+                        if (openDbConnection != null) { openDbConnection.Dispose(); }
                     }
                 }
 

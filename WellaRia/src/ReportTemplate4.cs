@@ -86,7 +86,7 @@ namespace WellaRia
 			parameters.Add("@basis_id", SqlDbType.Int).Value = (int)BasisID;
 			parameters.Add("@parent_menu_id", SqlDbType.Int).Value = (int)this.ParentMenuID;
 			// @tag is always sent as 0.
-			parameters.Add("@tag", SqlDbType.Int).Value = (int)0;
+			parameters.Add("@tag", SqlDbType.Int).Value = 0;
 			ReportTemplate4 temp = new ReportTemplate4();
 			this.CopyTo(temp);
 			using (MemoryStream mem = new MemoryStream(1024))
