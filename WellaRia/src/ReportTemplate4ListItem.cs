@@ -34,9 +34,7 @@ namespace WellaRia
 			set
 			{
 				int nFlags = (int)Flags;
-				// The literal 1 is used where ReportTemplate3 uses CustomReportFlagEnum.Default,
-				// so the two must stay the same value.
-				MathUtilities.SetFlag(ref nFlags, 1, value);
+				MathUtilities.SetFlag(ref nFlags, (int)CustomReportFlagEnum.Default, value);
 				Flags = (CustomReportFlagEnum)nFlags;
 			}
 		}
