@@ -212,14 +212,12 @@ namespace WellaRia
 			char[] newStr;
 			int i;
 			int iChar;
-			char ch;
 			if (password == null)
 				return "";
 			newStr = new char[password.Length];
 			i = 0;
-			foreach (char ch_loopVariable in password.ToCharArray())
+			foreach (char ch in password.ToCharArray())
 			{
-				ch = ch_loopVariable;
 				iChar = (int) ch;
 				iChar = (iChar + m_xMatrix[i % m_xMatrix.Length]) % 256;
 				newStr[i++] = (char) iChar;
@@ -235,14 +233,12 @@ namespace WellaRia
 			char[] newStr;
 			int i;
 			int iChar;
-			char ch;
 			if (password == null)
 				return "";
 			newStr = new char[password.Length];
 			i = 0;
-			foreach (char ch_loopVariable in password.ToCharArray())
+			foreach (char ch in password.ToCharArray())
 			{
-				ch = ch_loopVariable;
 				iChar = (int) ch;
 				iChar -= m_xMatrix[i % m_xMatrix.Length];
 				if (iChar < 0)
